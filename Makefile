@@ -1,9 +1,18 @@
-# Builds the program and its tests with Mono's xbuild; `make test` runs the tests and
-# `make run` starts the program, both under Xvfb.
-RUN = xvfb-run -a
+# Builds the program, its tests and the stand-ins in stubs/; `make test` runs the tests and
+# `make run` starts the program, both under Xvfb with the stand-ins loaded.
+STUBS = $(CURDIR)/stubs
+LIBS = $(patsubst %,stubs/bin/lib%.so,kernel32 user32 dwmapi wininet powrprof)
+SIDEBAR = /Windows Sidebar/sidebar.exe
+RUN = xvfb-run -a env LD_LIBRARY_PATH=$(STUBS)/bin LD_PRELOAD=$(STUBS)/bin/libkernel32.so \
+	STUB_POWER_FILE=$(STUBS)/powerplans.txt
 
-all:
+all: $(LIBS)
 	xbuild /nologo /v:minimal tests/VistaBatterySaver.Tests.csproj
+	install -D stubs/sidebar.exe "$(SIDEBAR)"
+
+stubs/bin/lib%.so: stubs/%.c
+	mkdir -p stubs/bin
+	gcc -Wall -shared -fPIC -o $@ $< -ldl
 
 test: all
 	$(RUN) nunit-console -nologo tests/bin/Debug/VistaBatterySaver.Tests.dll

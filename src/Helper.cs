@@ -233,6 +233,9 @@ namespace VistaBatterySaver
             {
                 foreach (ProcessThread thread in proc.Threads)
                 {
+                    // Mono lists the threads of another process as nulls.
+                    if (thread == null)
+                        continue;
                     NativeMethods.EnumThreadWindows(
                         (uint)thread.Id,
                         new NativeMethods.EnumThreadDelegate(EnumThreadCallback),

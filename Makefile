@@ -4,7 +4,7 @@ STUBS = $(CURDIR)/stubs
 LIBS = $(patsubst %,stubs/bin/lib%.so,kernel32 user32 dwmapi wininet powrprof)
 SIDEBAR = /Windows Sidebar/sidebar.exe
 RUN = xvfb-run -a env LD_LIBRARY_PATH=$(STUBS)/bin LD_PRELOAD=$(STUBS)/bin/libkernel32.so \
-	STUB_POWER_FILE=$(STUBS)/powerplans.txt http_proxy=http://127.0.0.1:8642
+	STUB_POWER_FILE=$(STUBS)/powerplans.txt STUB_WMI_FILE=$(STUBS)/wmi.txt http_proxy=http://127.0.0.1:8642
 
 all: $(LIBS)
 	xbuild /nologo /v:minimal tests/VistaBatterySaver.Tests.csproj

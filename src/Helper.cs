@@ -206,7 +206,9 @@ namespace VistaBatterySaver
                     // A slow server surfaces to the caller as a TimeoutException, not as false.
                     if (!result.IsCompleted) throw new TimeoutException();
                     HttpWebResponse response = request.EndGetResponse(result) as HttpWebResponse;
-                    if (response.StatusCode == HttpStatusCode.OK)
+                    HttpStatusCode status = response.StatusCode;
+                    response.Close();
+                    if (status == HttpStatusCode.OK)
                     {
                         // The build number is read from the query string of the address the
                         // request ended at, so a redirect decides it. A query like
@@ -244,13 +246,13 @@ namespace VistaBatterySaver
             }
             else
             {
-                if (proc.CloseMainWindow())
-                    proc.Close();
+                proc.CloseMainWindow();
             }
 
-            // A posted WM_CLOSE is asynchronous, so a process still running at this point is
-            // killed as a last resort.
-            if (proc != null && !proc.HasExited) proc.Kill();
+            // A posted WM_CLOSE is asynchronous, so the process is given 3 seconds to end, and
+            // one still running then is killed as a last resort.
+            if (proc != null && !proc.WaitForExit(3000)) proc.Kill();
+            proc.Close();
         }
 
         static bool EnumThreadCallback(IntPtr hWnd, IntPtr lParam)
@@ -283,7 +285,6 @@ namespace VistaBatterySaver
                     if (String.Compare(pe32.szExeFile, applicationName, true) == 0)
                     {
                         pids.Add((IntPtr)pe32.th32ProcessID);
-                        return pids.ToArray();
                     }
 
                     // find more
@@ -352,7 +353,7 @@ namespace VistaBatterySaver
             KeyValuePair<Guid, string> loc_val = new KeyValuePair<Guid, string>();
             Guid SchemeGuid = Guid.Empty;
 
-            IntPtr Intpt = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(IntPtr)));
+            IntPtr Intpt = IntPtr.Zero;
             // On success the out pointer refers to the active scheme GUID. On failure the default
             // pair is returned, with Guid.Empty and a null name.
             if (0 == NativeMethods.PowerGetActiveScheme(IntPtr.Zero, out Intpt))

@@ -186,6 +186,11 @@ namespace VistaBatterySaver
                 }
                 l = null;
             }
+            finally
+            {
+                queryCollection.Dispose();
+                searcher.Dispose();
+            }
             return l;
         }
 

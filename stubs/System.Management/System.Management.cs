@@ -92,6 +92,13 @@ namespace System.Management
             }
             return loc_result;
         }
+
+        /// <summary>
+        /// The stand-in holds nothing to release.
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 
     /// <summary>
@@ -125,6 +132,11 @@ namespace System.Management
         public IEnumerator GetEnumerator()
         {
             return this.Items.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
+            this.items = null;
         }
     }
 

@@ -15,8 +15,7 @@ using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 
-using SMHK = Microsoft.Win32.RegistryKey;
-using SM = Microsoft.Win32.Registry;
+using Microsoft.Win32;
 
 namespace VistaBatterySaver
 {
@@ -79,10 +78,10 @@ namespace VistaBatterySaver
         {
             get
             {
-                SMHK loc_key;
+                RegistryKey loc_key;
                 bool loc_rslt;
                 // Check if Registry entry exists
-                loc_key = SM.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
+                loc_key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
                 // A missing "Sidebar" value reads as empty, which means it is not in startup.
                 loc_rslt = (loc_key.GetValue("Sidebar", string.Empty)).ToString() != String.Empty;
                 loc_key.Close();
@@ -96,7 +95,7 @@ namespace VistaBatterySaver
             {
                 try
                 {
-                    SMHK loc_key = SM.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Fusion");
+                    RegistryKey loc_key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Fusion");
                     int loc_val = 0;
                     // A missing EnableLog value reads as 0. Any exception, such as a missing key,
                     // yields false.
@@ -117,7 +116,7 @@ namespace VistaBatterySaver
             set
             {
                 // CreateSubKey opens the Run key, or creates it if absent, with write access.
-                SMHK loc_key = SM.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
+                RegistryKey loc_key = Registry.CurrentUser.CreateSubKey("Software\\Microsoft\\Windows\\CurrentVersion\\Run");
 
                 if (value == true)
                 {

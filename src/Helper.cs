@@ -33,8 +33,8 @@ namespace VistaBatterySaver
                 bool gotinfo = NativeMethods.GetProductInfo(
                                     loc_os.Version.Major,
                                     loc_os.Version.Minor,
-                                    (int)loc_os.Version.MajorRevision,
-                                    (int)loc_os.Version.MinorRevision,
+                                    loc_os.Version.MajorRevision,
+                                    loc_os.Version.MinorRevision,
                                     out val);
 
                 // If current platorm is Windows Vista then check edition
@@ -264,15 +264,15 @@ namespace VistaBatterySaver
         public static IntPtr[] GetProcessHandle(string applicationName)
         {
             List<IntPtr> pids = new List<IntPtr>();
-            IntPtr hProcess = IntPtr.Zero;
+            IntPtr hSnapshot = IntPtr.Zero;
 
             try
             {
-                hProcess = NativeMethods.CreateToolhelp32Snapshot(NativeMethods.SnapshotFlags.TH32CS_SNAPPROCESS, 0);
+                hSnapshot = NativeMethods.CreateToolhelp32Snapshot(NativeMethods.SnapshotFlags.TH32CS_SNAPPROCESS, 0);
                 NativeMethods.PROCESSENTRY32 pe32 = new NativeMethods.PROCESSENTRY32();
                 // dwSize must be set before Process32First, or the walk does not start.
                 pe32.dwSize = (uint)Marshal.SizeOf(typeof(NativeMethods.PROCESSENTRY32));
-                int rt = NativeMethods.Process32First(hProcess, ref pe32);
+                int rt = NativeMethods.Process32First(hSnapshot, ref pe32);
                 // An empty snapshot returns null, so callers check for both null and an empty
                 // array.
                 if (rt == 0)
@@ -287,7 +287,7 @@ namespace VistaBatterySaver
                     }
 
                     // find more
-                    rt = NativeMethods.Process32Next(hProcess, ref pe32);
+                    rt = NativeMethods.Process32Next(hSnapshot, ref pe32);
                 }
             }
             catch
@@ -296,8 +296,8 @@ namespace VistaBatterySaver
             }
             finally
             {
-                NativeMethods.CloseHandle(hProcess);
-                hProcess = IntPtr.Zero;
+                NativeMethods.CloseHandle(hSnapshot);
+                hSnapshot = IntPtr.Zero;
             }
 
             return pids.ToArray();
@@ -352,14 +352,14 @@ namespace VistaBatterySaver
             KeyValuePair<Guid, string> loc_val = new KeyValuePair<Guid, string>();
             Guid SchemeGuid = Guid.Empty;
 
-            IntPtr Intpt = IntPtr.Zero;
+            IntPtr loc_activeScheme = IntPtr.Zero;
             // On success the out pointer refers to the active scheme GUID. On failure the default
             // pair is returned, with Guid.Empty and a null name.
-            if (0 == NativeMethods.PowerGetActiveScheme(IntPtr.Zero, out Intpt))
+            if (0 == NativeMethods.PowerGetActiveScheme(IntPtr.Zero, out loc_activeScheme))
             {
-                SchemeGuid = (Guid)Marshal.PtrToStructure(Intpt, typeof(Guid));
+                SchemeGuid = (Guid)Marshal.PtrToStructure(loc_activeScheme, typeof(Guid));
                 loc_val = new KeyValuePair<Guid, string>(SchemeGuid, GetPowerName(SchemeGuid));
-                Marshal.FreeHGlobal(Intpt);
+                Marshal.FreeHGlobal(loc_activeScheme);
             }
 
             return loc_val;
@@ -373,13 +373,13 @@ namespace VistaBatterySaver
         internal static bool CheckEntryPoint(string library, string method)
         {
             IntPtr hModule;
-            IntPtr zero;
+            IntPtr procAddress;
             hModule = NativeMethods.LoadLibrary(library);
             // The library is freed on both paths, so only the presence of the export is reported.
             if (!hModule.Equals(IntPtr.Zero))
             {
-                zero = NativeMethods.GetProcAddress(hModule, method);
-                if (!zero.Equals(IntPtr.Zero))
+                procAddress = NativeMethods.GetProcAddress(hModule, method);
+                if (!procAddress.Equals(IntPtr.Zero))
                 {
                     NativeMethods.FreeLibrary(hModule);
                     return true;

@@ -93,17 +93,17 @@ namespace VistaBatterySaver
             this.llRSSDef.Name = "llRSSDef";
             this.llRSSDef.TabStop = true;
             this.llRSSDef.UseCompatibleTextRendering = true;
-            this.llRSSDef.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel3_LinkClicked);
+            this.llRSSDef.LinkClicked += new LinkLabelLinkClickedEventHandler(this.llRSSDef_LinkClicked);
             manager.ApplyResources(this.llWebDef, "llWebDef");
             this.llWebDef.Name = "llWebDef";
             this.llWebDef.TabStop = true;
             this.llWebDef.UseCompatibleTextRendering = true;
-            this.llWebDef.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel2_LinkClicked);
+            this.llWebDef.LinkClicked += new LinkLabelLinkClickedEventHandler(this.llWebDef_LinkClicked);
             manager.ApplyResources(this.llEmailDef, "llEmailDef");
             this.llEmailDef.Name = "llEmailDef";
             this.llEmailDef.TabStop = true;
             this.llEmailDef.UseCompatibleTextRendering = true;
-            this.llEmailDef.LinkClicked += new LinkLabelLinkClickedEventHandler(this.linkLabel1_LinkClicked);
+            this.llEmailDef.LinkClicked += new LinkLabelLinkClickedEventHandler(this.llEmailDef_LinkClicked);
             manager.ApplyResources(this.lblTDef, "lblTDef");
             this.lblTDef.Name = "lblTDef";
             manager.ApplyResources(this.lblCopy, "lblCopy");
@@ -200,21 +200,18 @@ namespace VistaBatterySaver
             base.PerformLayout();
         }
 
-        /// <summary>
-        /// Wired to llEmailDef; linkLabel2 serves llWebDef and linkLabel3 serves llRSSDef.
-        /// </summary>
-        private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void llEmailDef_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             // The shell opens the URI with whatever handler is registered for its scheme.
             Process.Start("mailto:info@author.example?subject=VistaBatterySaver");
         }
 
-        private void linkLabel2_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void llWebDef_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Process.Start("http://author.example/");
         }
 
-        private void linkLabel3_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+        private void llRSSDef_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             Process.Start("http://blog.author.example/rss.aspx");
         }
